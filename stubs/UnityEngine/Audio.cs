@@ -7,7 +7,7 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = lengthSamples / (float)frequency };
+            return new AudioClip { _name = name, length = lengthSamples / (float)frequency };
         }
     }
 

@@ -5,9 +5,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float fieldOfView { get; } = 60f;
+        public float farClipPlane { get; } = 1000f;
         public RenderTexture targetTexture { get; set; }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -24,7 +23,7 @@ namespace UnityEngine
         // Nothing is drawn: the target only gets a plain background colour.
         public void Render()
         {
-            if (targetTexture != null) Array.Fill(targetTexture.pixels, new Color32(49, 77, 121, 255));
+            Array.Fill(targetTexture.pixels, new Color32(49, 77, 121, 255));
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -39,7 +38,7 @@ namespace UnityEngine
     {
         static Plane Make(Vector3 n, Vector3 point) { n = n.normalized; return new Plane(n, -Vector3.Dot(n, point)); }
 
-        // Unity's order: left, right, bottom, top, near, far; normals point inwards.
+        // Unity's order: left, right, bottom, top, near (at 0.3), far; normals point inwards.
         public static Plane[] CalculateFrustumPlanes(Camera cam)
         {
             Transform t = cam.transform;
@@ -48,7 +47,7 @@ namespace UnityEngine
             return new[]
             {
                 Make(r + f * th, pos), Make(f * th - r, pos), Make(u + f * tv, pos), Make(f * tv - u, pos),
-                Make(f, pos + f * cam.nearClipPlane), Make(f * -1f, pos + f * cam.farClipPlane)
+                Make(f, pos + f * 0.3f), Make(f * -1f, pos + f * cam.farClipPlane)
             };
         }
 

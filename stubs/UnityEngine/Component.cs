@@ -54,18 +54,16 @@ namespace UnityEngine
             else if (!enabled && live) { live = false; Engine.Call(this, "OnDisable"); }
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public void StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) return null;
             if (!go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
+                return;
             }
             var c = new Coroutine { it = routine, owner = this };
             Engine.routines.Add(c);
             c.Resume();
-            return c;
         }
 
         public void StopAllCoroutines()
@@ -75,15 +73,13 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine
+    sealed class Coroutine
     {
         internal IEnumerator it;
         internal MonoBehaviour owner;
         internal double until;
         internal int frame;
         internal bool eof, done;
-
-        internal Coroutine() { }
 
         internal void Resume()
         {

@@ -54,11 +54,7 @@ namespace UnityEngine
     {
         internal static Dictionary<string, int> layers = new Dictionary<string, int>();
 
-        public static int NameToLayer(string layerName)
-        {
-            if (layers.TryGetValue(layerName, out int i)) return i;
-            return Array.IndexOf(new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }, layerName);
-        }
+        public static int NameToLayer(string layerName) => layers[layerName];
     }
 
     public static class PlayerPrefs
@@ -109,16 +105,15 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object
         {
-            foreach (var kv in assets) if (kv.Key == path && kv.Value is T t && t != null) return t;
+            foreach (var kv in assets) if (kv.Key == path && kv.Value is T t) return t;
             return null;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string pre = path.Trim('/');
-            if (pre.Length > 0) pre += "/";
+            string pre = path.Trim('/') + "/";
             var l = new List<T>();
-            foreach (var kv in assets) if (kv.Key.StartsWith(pre, StringComparison.Ordinal) && kv.Value is T t && t != null) l.Add(t);
+            foreach (var kv in assets) if (kv.Key.StartsWith(pre, StringComparison.Ordinal) && kv.Value is T t) l.Add(t);
             return l.ToArray();
         }
     }
@@ -138,14 +133,14 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame { }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Class)]
     public sealed class RequireComponent : Attribute
     {
         internal Type type;
         public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header) { }
@@ -156,14 +151,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName)
-        {
-            if (!Engine.scenes.ContainsKey(sceneName))
-            {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                return;
-            }
-            Engine.pendingScene = sceneName;
-        }
+        public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
     }
 }

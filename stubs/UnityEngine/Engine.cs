@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: the player loop (scenes, frames, messages, destroys) the host drives.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -14,15 +13,15 @@ namespace UnityEngine
         internal static List<MonoBehaviour> held = new List<MonoBehaviour>();
         internal static List<Object> pending = new List<Object>();
         internal static List<Coroutine> routines = new List<Coroutine>();
-        internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static List<string> sceneOrder = new List<string>();
+        static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static string firstScene;
         static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static string pendingScene;
         internal static int hold, prefab, frame;
 
         public static string SceneName { get; private set; }
 
-        public static void RegisterScene(string name, Action build) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = build; }
+        public static void RegisterScene(string name, Action build) { firstScene ??= name; scenes[name] = build; }
 
         public static void AddResource(string path, Object asset) { Resources.assets.Add(new KeyValuePair<string, Object>(path, asset)); }
 
@@ -34,7 +33,7 @@ namespace UnityEngine
             try { return build(); } finally { prefab--; }
         }
 
-        public static void Start() { if (sceneOrder.Count > 0) Load(sceneOrder[0]); }
+        public static void Start() { Load(firstScene); }
 
         public static void Step(float dt)
         {
@@ -71,7 +70,7 @@ namespace UnityEngine
                 foreach (Component c in g.comps) c.destroyed = true;
             }
             all.Clear(); scripts.Clear(); held.Clear(); pending.Clear(); routines.Clear();
-            scenes.Clear(); sceneOrder.Clear();
+            scenes.Clear(); firstScene = null;
             Resources.assets.Clear(); LayerMask.layers.Clear();
             pendingScene = null; SceneName = null;
             hold = prefab = frame = 0;
@@ -102,13 +101,18 @@ namespace UnityEngine
 
         static void Load(string name)
         {
+            if (!scenes.ContainsKey(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
             foreach (GameObject g in all.ToArray())
                 if (!g.destroyed && !g.asset && !g.ddol && g.transform.p is null) Kill(g);
             DestroyPending();
             SceneName = name;
             hold++;
             try { scenes[name](); } finally { hold--; }
-            if (hold == 0) Flush();
+            Flush();
         }
 
         // Awake and OnEnable held back while a scene or a clone was built.
@@ -118,14 +122,14 @@ namespace UnityEngine
             {
                 List<MonoBehaviour> l = held;
                 held = new List<MonoBehaviour>();
-                foreach (MonoBehaviour b in l) if (!b.destroyed && b.go.activeInHierarchy) Wake(b);
+                foreach (MonoBehaviour b in l) if (b.go.activeInHierarchy) Wake(b);
             }
         }
 
         internal static void Wake(MonoBehaviour b)
         {
             if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
-            if (b.enabled && !b.live && !b.destroyed && b.go.activeInHierarchy) { b.live = true; Call(b, "OnEnable"); }
+            if (b.enabled && !b.live && b.go.activeInHierarchy) { b.live = true; Call(b, "OnEnable"); }
         }
 
         internal static void ActiveChanged(GameObject go, bool was)
@@ -138,7 +142,7 @@ namespace UnityEngine
         static void Activate(GameObject go)
         {
             foreach (Component c in go.comps.ToArray())
-                if (c is MonoBehaviour b && !b.destroyed && go.activeInHierarchy) Wake(b);
+                if (c is MonoBehaviour b && go.activeInHierarchy) Wake(b);
             foreach (Transform t in go.transform.children.ToArray())
                 if (t.go.self && go.activeInHierarchy) Activate(t.go);
         }
@@ -160,7 +164,7 @@ namespace UnityEngine
             for (int i = 0; i < scripts.Count; i++)
             {
                 MonoBehaviour b = scripts[i];
-                if (!b.started && b.live && !b.destroyed) { b.started = true; Call(b, "Start"); }
+                if (!b.started && b.live) { b.started = true; Call(b, "Start"); }
             }
         }
 
@@ -170,7 +174,7 @@ namespace UnityEngine
             for (int i = 0; i < n && i < scripts.Count; i++)
             {
                 MonoBehaviour b = scripts[i];
-                if (b.started && b.live && !b.destroyed) Call(b, message);
+                if (b.started && b.live) Call(b, message);
             }
         }
 
@@ -188,9 +192,7 @@ namespace UnityEngine
                 pending.RemoveAt(0);
                 if (o.destroyed) continue;
                 if (o is GameObject g) Kill(g);
-                else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted.");
-                else if (o is Component c) KillComponent(c);
-                else o.destroyed = true;
+                else KillComponent((Component)o);
             }
         }
 
@@ -237,23 +239,20 @@ namespace UnityEngine
             if (c is MonoBehaviour b) { b.StopAllCoroutines(); scripts.Remove(b); }
         }
 
-        // Calls a message (private or public, argc parameters) by name; exceptions are logged as in Unity.
-        internal static void Call(MonoBehaviour b, string name, object arg = null, int argc = 0)
+        // Calls a message (private or public, with arg's parameter when given) by name; exceptions are logged as in Unity.
+        internal static void Call(MonoBehaviour b, string name, object arg = null)
         {
             Type type = b.GetType();
+            int argc = arg == null ? 0 : 1;
             if (!methods.TryGetValue((type, name, argc), out MethodInfo m))
             {
-                for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (mi.Name == name && !mi.IsAbstract && mi.GetParameters().Length == argc) { m = mi; break; }
+                        if (mi.Name == name && mi.GetParameters().Length == argc) { m = mi; break; }
                 methods[(type, name, argc)] = m;
             }
             if (m == null) return;
-            try
-            {
-                object r = m.Invoke(b, argc == 0 ? null : new[] { arg });
-                if (r is IEnumerator e) b.StartCoroutine(e);
-            }
+            try { m.Invoke(b, argc == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
         }
     }

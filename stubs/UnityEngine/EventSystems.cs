@@ -11,15 +11,12 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) { pointerId = -1; }
-        public int pointerId { get; internal set; }
+        public PointerEventData(EventSystem eventSystem) { }
+        public int pointerId { get; }
         public Vector2 position { get; set; }
     }
 
-    public struct RaycastResult
-    {
-        internal GameObject gameObject;
-    }
+    public struct RaycastResult { }
 
     public class EventSystem : MonoBehaviour
     {
@@ -30,9 +27,7 @@ namespace UnityEngine.EventSystems
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
-            raycastResults.Clear();
-            GameObject go = Input.PressedObject();
-            if (go != null) raycastResults.Add(new RaycastResult { gameObject = go });
+            if (Input.Pressed()) raycastResults.Add(new RaycastResult());
         }
     }
 
@@ -44,7 +39,7 @@ namespace UnityEngine.EventSystems
 
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerEnter;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
             foreach (Type t in components)
-                if (t != typeof(Transform) && t != typeof(RectTransform)) Add(t, true);
+                if (t != typeof(RectTransform)) Add(t);
         }
 
         internal GameObject(string name, bool rect)
@@ -50,13 +50,12 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)Add(typeof(T), true); }
+        public T AddComponent<T>() where T : Component { return (T)Add(typeof(T)); }
 
-        internal Component Add(Type type, bool require)
+        internal Component Add(Type type)
         {
-            if (require)
-                foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                    if (Find(r.type) is null) Add(r.type, true);
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (Find(r.type) is null) Add(r.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -120,7 +119,7 @@ namespace UnityEngine
         internal void SendMessageInternal(string method, object arg)
         {
             foreach (Component c in comps.ToArray())
-                if (c is MonoBehaviour b && b.awoken && b.enabled && !b.destroyed) Engine.Call(b, method, arg, 1);
+                if (c is MonoBehaviour b && b.enabled) Engine.Call(b, method, arg);
         }
     }
 }

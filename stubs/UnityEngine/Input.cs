@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        internal Touch(TouchPhase phase, Vector2 position) { this.phase = phase; this.position = position; fingerId = 0; }
+        internal Touch(TouchPhase phase, Vector2 position) { this.phase = phase; this.position = position; }
         public TouchPhase phase { get; }
         public int fingerId { get; }
         public Vector2 position { get; }
@@ -27,7 +27,7 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return current; } }
         public static Vector3 mousePosition { get { return mouse; } }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+        public static bool GetMouseButtonDown(int button) { return mouseDown; }
 
         internal static bool Pending { get { return queue.Count > 0; } }
 
@@ -36,7 +36,7 @@ namespace UnityEngine
             queue.Enqueue(new Frame { phase = phase, pos = pos, target = target });
         }
 
-        internal static GameObject PressedObject() { return Live(pressed) ? pressed : null; }
+        internal static bool Pressed() { return Live(pressed); }
 
         internal static Vector2 Centre(float dx = 0f) { return new Vector2(Screen.width / 2f + dx, Screen.height / 2f); }
 
@@ -53,7 +53,7 @@ namespace UnityEngine
             mouse = f.pos;
             if (!Live(f.target)) return;
             pressed = f.target;
-            var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = f.pos };
+            var data = new PointerEventData(EventSystem.current);
             if (f.phase == TouchPhase.Began)
             {
                 Send(f.target, EventTriggerType.PointerEnter, data);
@@ -62,7 +62,7 @@ namespace UnityEngine
             }
             Send(f.target, EventTriggerType.PointerUp, data);
             Button b = f.target.GetComponent<Button>();
-            if (b != null && b.enabled && Live(f.target)) Safe(b.onClick.Invoke);
+            if (b.enabled && Live(f.target)) Safe(b.onClick.Invoke);
             Send(f.target, EventTriggerType.PointerExit, data);
         }
 
@@ -70,7 +70,7 @@ namespace UnityEngine
         {
             if (!Live(go)) return;
             foreach (var t in go.transform.GetComponents<EventTrigger>())
-                if (t != null && t.enabled) Safe(() => t.Run(id, data));
+                if (t.enabled) Safe(() => t.Run(id, data));
         }
 
         static void Safe(System.Action a)
@@ -104,7 +104,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in Objects())
             {
-                if (go.name != name || (go.GetComponent<Button>() == null && go.GetComponent<EventTrigger>() == null)) continue;
+                if (go.name != name || go.GetComponent<Button>() == null) continue;
                 Input.Push(TouchPhase.Began, Input.Centre(), go);
                 Input.Push(TouchPhase.Ended, Input.Centre(), go);
                 return true;

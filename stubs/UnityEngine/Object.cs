@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: UnityEngine.Object (null-after-destroy, Destroy, DontDestroyOnLoad, Instantiate).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -12,11 +11,7 @@ namespace UnityEngine
         [NonSerialized] internal string _name = "";
         [NonSerialized] internal bool destroyed;
 
-        public string name
-        {
-            get { return this is Component c ? c.gameObject._name : _name; }
-            internal set { if (this is Component c) c.gameObject._name = value; else _name = value; }
-        }
+        public string name => this is Component c ? c.gameObject._name : _name;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -24,18 +19,13 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
 
         public static void Destroy(Object obj)
         {
             if (obj != null && !Engine.pending.Contains(obj)) Engine.pending.Add(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject g = target as GameObject ?? (target as Component)?.gameObject;
-            if (g is not null) g.ddol = true;
-        }
+        public static void DontDestroyOnLoad(Object target) { ((GameObject)target).ddol = true; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, false, default, default); }
 
@@ -43,9 +33,7 @@ namespace UnityEngine
 
         static Object Clone(Object original, bool pose, Vector3 position, Quaternion rotation)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src is null) return (Object)original.MemberwiseClone();
+            var src = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy;
             Engine.hold++;
@@ -53,15 +41,13 @@ namespace UnityEngine
             {
                 copy = CloneTree(src, null, map);
                 copy._name = src._name + "(Clone)";
-                Transform t = copy.transform;
-                t.lp = pose ? position : src.transform.position;
-                t.lr = pose ? rotation : src.transform.rotation;
+                if (pose) { copy.transform.lp = position; copy.transform.lr = rotation; }
                 foreach (var kv in new List<KeyValuePair<object, object>>(map))
                     if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map);
             }
             finally { Engine.hold--; }
-            if (Engine.hold == 0) Engine.Flush();
-            return original is Component ? (Object)map[original] : copy;
+            Engine.Flush();
+            return copy;
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
@@ -72,29 +58,28 @@ namespace UnityEngine
             t.lp = s.lp; t.lr = s.lr; t.ls = s.ls;
             if (parent is not null) { t.p = parent; parent.children.Add(t); }
             map[src] = go; map[s] = t;
-            foreach (Component c in src.comps.ToArray())
-                if (!(c is Transform)) map[c] = go.Add(c.GetType(), false);
-            foreach (Transform child in s.children.ToArray()) CloneTree(child.go, t, map);
+            foreach (Component c in src.comps)
+                if (!(c is Transform)) map[c] = go.Add(c.GetType());
+            foreach (Transform child in s.children) CloneTree(child.go, t, map);
             return go;
         }
 
-        // Engine types: every field not [NonSerialized]; game types: public ones. Delegates never.
+        // Engine types: every field not [NonSerialized]; game types: public ones.
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = src.GetType(); t != null && t != typeof(object) && t != typeof(Component); t = t.BaseType)
+            for (Type t = src.GetType(); t != typeof(object) && t != typeof(Component); t = t.BaseType)
             {
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(all))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (engine || f.IsPublic) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (engine || f.IsPublic))
                         f.SetValue(dst, CopyValue(f.GetValue(src), map));
             }
         }
 
         static object CopyValue(object v, Dictionary<object, object> map)
         {
-            if (v is null || v is string || v is Type || v.GetType().IsValueType) return v;
-            if (v is Delegate) return null;
+            if (v is null || v is string || v.GetType().IsValueType) return v;
             if (map.TryGetValue(v, out object done)) return done;
             if (v is Object) return v;
             Type t = v.GetType();
@@ -105,14 +90,6 @@ namespace UnityEngine
                 for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), map), i);
                 return r;
             }
-            if (v is IList l && t.IsGenericType)
-            {
-                var r = (IList)Activator.CreateInstance(t);
-                map[v] = r;
-                foreach (object e in l) if (!(e is Delegate)) r.Add(CopyValue(e, map));
-                return r;
-            }
-            if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return v;
             object n = Activator.CreateInstance(t, true);
             map[v] = n;
             CopyFields(v, n, map);

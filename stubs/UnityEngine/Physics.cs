@@ -188,7 +188,7 @@ namespace UnityEngine
             contacts = nowContacts;
             triggers = nowTriggers;
             foreach ((GameObject go, string m, object arg) in msgs)
-                if (go != null) go.SendMessageInternal(m, arg);
+                go.SendMessageInternal(m, arg);
         }
 
         public static RaycastHit[] RaycastAll(Ray ray)

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: renderers, meshes, materials, textures (real PNG encoding), gizmos, sprites.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -32,7 +31,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!own) { shared = shared != null ? shared.Copy() : new Mesh(); own = true; }
+                if (!own) { shared = shared.Copy(); own = true; }
                 return shared;
             }
             set { shared = value; own = true; }
@@ -43,10 +42,9 @@ namespace UnityEngine
     {
         Vector3[] verts = new Vector3[0];
         Color[] cols = new Color[0];
-        int[] tris = new int[0];
 
-        public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
-        public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
+        public Vector3[] vertices { set { verts = value; } }
+        public int[] triangles { set { } }
         public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
         public int vertexCount { get { return verts.Length; } }
 
@@ -61,18 +59,14 @@ namespace UnityEngine
 
         internal Mesh Copy()
         {
-            return new Mesh { name = name, verts = verts, cols = cols, tris = tris };
+            return new Mesh { verts = verts, cols = cols };
         }
     }
 
     public class Material : Object
     {
-        internal Dictionary<string, Color> colorValues = new Dictionary<string, Color>();
-        internal Dictionary<string, float> floatValues = new Dictionary<string, float>();
-
-        public Material() { }
-        public void SetColor(string property, Color color) { colorValues[property] = color; }
-        public void SetFloat(string property, float value) { floatValues[property] = value; }
+        public void SetColor(string property, Color color) { }
+        public void SetFloat(string property, float value) { }
     }
 
     public class Texture : Object
@@ -96,17 +90,10 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : base(width, height) { }
 
+        // The caller reads the whole active render texture, which has this texture's size.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
-            RenderTexture src = RenderTexture.active;
-            if (src == null) return;
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++)
-                {
-                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
-                    if (sx >= 0 && sy >= 0 && sx < src.width && sy < src.height && dx >= 0 && dy >= 0 && dx < width && dy < height)
-                        pixels[dy * width + dx] = src.pixels[sy * src.width + sx];
-                }
+            RenderTexture.active.pixels.CopyTo(pixels, 0);
         }
 
         // RGB24 PNG, rows written top first (texture rows start at the bottom).
@@ -162,8 +149,5 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { }
     }
 
-    public class Sprite : Object
-    {
-        public Sprite() { }
-    }
+    public class Sprite : Object { }
 }

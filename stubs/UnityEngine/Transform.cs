@@ -62,7 +62,6 @@ namespace UnityEngine
         {
             if (parent is not null && parent.destroyed) parent = null;
             if (ReferenceEquals(parent, p)) return;
-            for (Transform t = parent; t is not null; t = t.p) if (ReferenceEquals(t, this)) return;
             bool was = go.activeInHierarchy;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;

@@ -11,8 +11,7 @@ namespace UnityEngine
 
     public class CanvasRenderer : Component
     {
-        [System.NonSerialized] internal float alpha = 1f;
-        public void SetAlpha(float alpha) { this.alpha = alpha; }
+        public void SetAlpha(float alpha) { }
     }
 }
 
@@ -26,9 +25,8 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : MonoBehaviour
     {
-        Color m_Color = new Color(1f, 1f, 1f, 1f);
-        public Color color { get { return m_Color; } set { m_Color = value; } }
-        protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
+        public Color color { set { } }
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
     }
 
     public class Text : Graphic
@@ -39,8 +37,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        Sprite m_Sprite;
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite sprite { set { } }
     }
 
     public class Button : MonoBehaviour

@@ -105,7 +105,7 @@ public class GoTween : AbstractGoTween
 		this.isFrom = isFrom;
 		updateType = config.updateType;
 		_onComplete = config.onCompleteAction;
-		_properties = new List<AbstractTweenProperty>(config.properties);
+		_properties = config.properties;
 		Func<float, float, float, float, float> ease = GoEase.get(config.easeType);
 		foreach (AbstractTweenProperty property in _properties) {
 			property.init(this, ease);
@@ -117,7 +117,7 @@ public class GoTween : AbstractGoTween
 	{
 		if (finished)
 			return;
-		if (target is UnityEngine.Object obj && obj == null) {
+		if ((UnityEngine.Object)target == null) {
 			finished = true;
 			return;
 		}
@@ -125,7 +125,7 @@ public class GoTween : AbstractGoTween
 		float time = Math.Min(_elapsed, duration);
 		foreach (AbstractTweenProperty property in _properties)
 			property.tick(time);
-		if (_elapsed < duration || finished)
+		if (_elapsed < duration)
 			return;
 		finished = true;
 		if (_onComplete != null)
@@ -145,9 +145,9 @@ public class GoTweenConfig
 		return addTweenProperty(new GoNamedProperty(propertyName, endValue, isRelative));
 	}
 
-	public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false)
+	public GoTweenConfig floatProp(string propertyName, float endValue)
 	{
-		return addTweenProperty(new GoNamedProperty(propertyName, endValue, isRelative));
+		return addTweenProperty(new GoNamedProperty(propertyName, endValue, false));
 	}
 
 	public GoTweenConfig setEaseType(GoEaseType easeType)
@@ -216,12 +216,8 @@ class GoNamedProperty : AbstractTweenProperty
 	{
 		object target = _ownerTween.target;
 		_property = target.GetType().GetProperty(_name, BindingFlags.Public | BindingFlags.Instance);
-		if (_property == null) {
-			Debug.LogWarning("GoKit: " + target.GetType().Name + " has no property " + _name);
-			return;
-		}
 		object current = _property.GetValue(target);
-		object given = isRelative ? add(current, _value) : _value;
+		object given = isRelative ? (Vector3)current + (Vector3)_value : _value;
 		_start = _ownerTween.isFrom ? given : current;
 		_end = _ownerTween.isFrom ? current : given;
 		if (_ownerTween.isFrom)
@@ -230,8 +226,6 @@ class GoNamedProperty : AbstractTweenProperty
 
 	public override void tick(float totalElapsedTime)
 	{
-		if (_property == null)
-			return;
 		float d = _ownerTween.duration;
 		object value;
 		if (_start is Vector3 a) {
@@ -243,13 +237,6 @@ class GoNamedProperty : AbstractTweenProperty
 			value = _easeFunction(totalElapsedTime, s, (float)_end - s, d);
 		}
 		_property.SetValue(_ownerTween.target, value);
-	}
-
-	static object add(object current, object value)
-	{
-		if (current is Vector3 v)
-			return v + (Vector3)value;
-		return (float)current + (float)value;
 	}
 }
 
