@@ -1,5 +1,6 @@
 // One short test per job of the game (shared/DESIGN.md, "Jobs"), played through the host as a player would.
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -231,8 +232,8 @@ public class JobTests : GameTest
         Do("wait 0.5");
         byte[] png = File.ReadAllBytes(Path.Combine(dataPath, "screenshot.png"));
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png[..4]);
-        Assert.Contains("SimpleSocial: share dialog, image " + Path.Combine(dataPath, "screenshot.png") + ", message \"I scored "
-                        + GameHandler.instance.score + " points! Can you beat me? #HitThePillar https://", log.ToString());
+        Assert.Matches(Regex.Escape("SimpleSocial: share dialog, image " + Path.Combine(dataPath, "screenshot.png") + ", message \"I scored "
+                       + GameHandler.instance.score + " points! Can you beat me? #") + @"\w+ https://play\.google\.com/store/apps/details\?id=", log.ToString());
     }
 
     [Fact]

@@ -131,7 +131,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(12345);
+        static System.Random rng = new System.Random(); // a launch seeds from the clock, as Unity does
         internal static void Reseed() { rng = new System.Random(12345); }
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * value;
