@@ -21,7 +21,9 @@ public class CoinsUntilNextCharacterNotification : Notification
 
 	void Start ()
 	{
-		NotificationSystem.EventOnNotificationShown.Invoke();
+		if (NotificationSystem.EventOnNotificationShown != null) {
+			NotificationSystem.EventOnNotificationShown.Invoke();
+		}
 		
 		CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
 		canvasGroup.alpha = 0;

@@ -207,5 +207,8 @@ public class FreeGiftNotification : Notification {
 		Go.killAllTweensWithTarget(canvasGroup);
 		Go.killAllTweensWithTarget(transform);
 		Go.killAllTweensWithTarget(receivedObject.transform);
+		if (downSound != null) {
+			Destroy(downSound.gameObject);
+		}
 	}
 }

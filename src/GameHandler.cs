@@ -132,14 +132,16 @@ public class GameHandler : MonoBehaviour
             return;
         }
 
-        // With no cached player prefab the callback is never invoked, yet the flag below is still
-        // set.
+        // With no cached player prefab there is nothing to capture, so the caller is answered at once.
         if (cachedPlayerPrefab != null)
         {
             StartCoroutine (DelayedFakeScreenshotSceneInit (finishedCallback));
+            screenshotTaken = true;
         }
-
-        screenshotTaken = true;
+        else
+        {
+            finishedCallback ();
+        }
     }
 
     IEnumerator DelayedFakeScreenshotSceneInit (Action finishedCallback)

@@ -98,6 +98,9 @@ public class HorizontalItemScroller : MonoBehaviour
 				_items.RemoveAt(ii);
 			}
 		}
+		if (_selectedItem != null && _selectedItem.item == item) {
+			_selectedItem = null;
+		}
 		_itemSpacingDirty = true;
 	}
 	

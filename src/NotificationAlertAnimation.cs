@@ -18,7 +18,7 @@ public class NotificationAlertAnimation : MonoBehaviour
 		set {
 			if (_bounceEnabled != value) {
 				_bounceEnabled = value;
-				if (!_bounceEnabled) {
+				if (!_bounceEnabled && bounceObject != null) {
 					Go.killAllTweensWithTarget(bounceObject.transform);
 				}
 			}

@@ -42,6 +42,14 @@ public class Screenshot
 
 	private static void CreateTextures(int width, int height)
 	{
+		// The textures of an earlier size are destroyed so their memory is freed.
+		if(ScreenshotRenderTexture != null) {
+			Object.Destroy(ScreenshotRenderTexture);
+		}
+		if(ScreenshotTexture != null) {
+			Object.Destroy(ScreenshotTexture);
+		}
+		
 		// 24-bit depth; RGB24 drops alpha.
 		ScreenshotRenderTexture = new RenderTexture(width, height, 24);
 		ScreenshotTexture = new Texture2D(width, height, TextureFormat.RGB24, false);

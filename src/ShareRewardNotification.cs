@@ -245,6 +245,12 @@ public class ShareRewardNotification : Notification {
 		Go.killAllTweensWithTarget(transform);
 		Go.killAllTweensWithTarget(receivedObject.transform);
 		SimpleSocial.ShareDialogClosed -= ShareDialogClosed;
+		if (downSound != null) {
+			Destroy(downSound.gameObject);
+		}
+		if (upSound != null) {
+			Destroy(upSound.gameObject);
+		}
 
 		// "Ignored" covers both never tapping the button and cancelling without ever succeeding.
 		if (!hasSuccessfullyShared) {

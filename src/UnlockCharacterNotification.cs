@@ -192,5 +192,8 @@ public class UnlockCharacterNotification : Notification {
 		for (int i=0; i<tweensToDestroy.Count; i++) {
 			tweensToDestroy[i].destroy();
 		}
+		if (downSound != null) {
+			Destroy(downSound.gameObject);
+		}
 	}
 }

@@ -191,5 +191,8 @@ public class VideoRewardNotification : Notification
 
 		AdsHelper.IncentivizedAdCompleted -= IncentivizedVideoAdCompleted;
 		AdsHelper.IncentivizedAdFailed -= IncentivizedVideoAdFailed;
+		if (downSound != null) {
+			Destroy (downSound.gameObject);
+		}
 	}
 }

@@ -189,6 +189,16 @@ public class JobTests : GameTest
         Assert.Equal("+100", Label("GiftReceivedLabel"));
         Assert.Equal(1, Saved("skfrgamtrcvd505"));
         Assert.Contains("GameAnalytics: design event \"Free Gift Open\" 1", log.ToString());
+
+        // The coins pop-up fills its label even while nothing listens for shown pop-ups.
+        GameHandler.instance.coins = 40;
+        NotificationSystem.EventOnNotificationShown = null;
+        NotificationSystem.currentNotification = null;
+        NotificationSystem.RemoveAllNotifications();
+        NotificationSystem.AddNotification("CoinsUntilNextCharacterNotification");
+        NotificationSystem.Process();
+        Do("wait 0.5");
+        Assert.Equal("40 / 100", Label("CoinsUntilLabel"));
     }
 
     [Fact]
@@ -278,6 +288,22 @@ public class JobTests : GameTest
         Do("wait 0.1");
         Assert.Equal("GameScene", Engine.SceneName);
         Assert.Equal("THUMB", player.GetComponent<Actor>().key);
+
+        // Removing the selected character hands the selection to one that stays; removing the last leaves none.
+        Do("click Actors");
+        Do("wait 0.5");
+        HorizontalItemScroller scroller = Find<HorizontalItemScroller>();
+        GameObject removed = scroller.selectedItem;
+        scroller.RemoveItem(removed);
+        Do("wait 0.5");
+        Assert.Null(removed.transform.parent);
+        Assert.NotNull(scroller.selectedItem);
+        while (scroller.selectedItem != null)
+        {
+            scroller.RemoveItem(scroller.selectedItem);
+            Do("wait 0.1");
+        }
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

@@ -192,7 +192,8 @@ namespace UnityEngine
                 pending.RemoveAt(0);
                 if (o.destroyed) continue;
                 if (o is GameObject g) Kill(g);
-                else KillComponent((Component)o);
+                else if (o is Component c) KillComponent(c);
+                else o.destroyed = true;
             }
         }
 
